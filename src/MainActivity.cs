@@ -19,6 +19,7 @@ using IO = System.IO;
 using System.Timers;
 using System.Xml;
 using BrileNex.ReqExiste;
+using pub = BrileNex.ApiGateway;
 
 namespace BrileNex
 {

@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace BrileNex
+{
+    [Activity(Label = "AConfig")]
+    public class AConfig : Activity
+    {
+    }
+}

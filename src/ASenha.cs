@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace BrileNex
+{
+    [Activity(Label = "ASenha")]
+    public class ASenha : Activity
+    {
+    }
+}

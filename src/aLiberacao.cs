@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace BrileNex
+{
+    [Activity(Label = "aLiberacao")]
+    public class aLiberacao : Activity
+    {
+    }
+}
