@@ -202,7 +202,7 @@ namespace BrileNex
                 qry   = "operacao=LER&codigo=" + unidade.Trim() + "&ip=&refresh=";
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
                 var         handler = new HttpClient();
-                var         response = handler.GetAsync("https://ddns.example/ws/localddns.php?" + qry).Result;
+                var         response = handler.GetAsync(publico.siteddns + qry).Result;
                 url         = response.Content.ReadAsStringAsync().Result;
                 retornoddns rddns;
 
@@ -456,6 +456,8 @@ namespace BrileNex
         public static string versao = "1.3"; //ARMAZENA A VERSÃO INICIAL DO PROGRAMA DESKTOP(client)
         public static string ConnectionString =
           "Server=db.example;Database=appman;Uid=root;Password=YOUR_DB_PASSWORD;Port=3306;Keepalive=15;Connection Timeout=120;";
+        public static string sitecentral = "http://servidor.example:63199/api?operacao=L&dados=";
+        public static string siteddns = "https://ddns.example/ws/localddns.php?";
         public static string lstError = "";
         public static string unidade = "";
         public static long ultimoLido;

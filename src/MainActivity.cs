@@ -278,7 +278,7 @@ namespace BrileNex
             try
             {
                 nt.Enabled = false;
-                string vsite = "http://servidor.example:63199/api?operacao=L&dados=";
+                string vsite = publico.sitecentral;
                 string vtexto = "<pedido><unidade>" + publico.unidade.Trim() + "</unidade></pedido>";
 
                 WebClient webClient = new WebClient();

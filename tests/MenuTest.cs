@@ -1,4 +1,3 @@
-using System.IO;
 using Android.App;
 using Xunit;
 
@@ -9,12 +8,10 @@ namespace BrileNex.Tests
         [Fact]
         public void PrimeiroInicioAbreConfigDepoisOMenu()
         {
-            File.Delete(Dispositivo.ArquivoPreferencias);
-            Dispositivo.Iniciar<MainActivity>();
+            Aparelho.Iniciar();
             Assert.IsType<AConfig>(Dispositivo.Topo);
 
-            File.WriteAllText(Dispositivo.ArquivoPreferencias, "cnpj=1\n");
-            Dispositivo.Iniciar<MainActivity>();
+            Aparelho.Iniciar("cnpj=1");
             Assert.Contains("tversao: Versão 1.3", Dispositivo.Tela());
         }
     }
