@@ -70,6 +70,7 @@ namespace BrileNex
             tversao.Text = "Versão " + publico.versao;
 
             bConfig = FindViewById<Button>(Resource.Id.bConfig);
+            bSenha = FindViewById<Button>(Resource.Id.bSenha);
             bDatas = FindViewById<Button>(Resource.Id.bDatas);
             bVendas = FindViewById<Button>(Resource.Id.bVendas);
             bRecebs = FindViewById<Button>(Resource.Id.bRec);
@@ -83,6 +84,7 @@ namespace BrileNex
             bLiberar = FindViewById<Button>(Resource.Id.bLiberar);
 
             bConfig.Click += this.ConfClick;
+            bSenha.Click += this.SenhaClick;
             bSair.Click += this.SairClick;
             bDatas.Click += this.DatasClick;
             bVendas.Click += this.VendasClick;
