@@ -62,9 +62,9 @@ namespace BrileNex
             editar.PutBoolean("permitido", false);
             editar.PutBoolean("bloqueado", false);
             editar.PutInt("tentativas", 0);
-            editar.Apply();
             editar.PutString("datai", DateTime.Today.ToString("yyyy-MM-dd"));
             editar.PutString("dataf", DateTime.Today.ToString("yyyy-MM-dd"));
+            editar.Apply();
 
             tversao = FindViewById<TextView>(Resource.Id.tversao);
             tversao.Text = "Versão " + publico.versao;
