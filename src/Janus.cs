@@ -513,7 +513,7 @@ namespace BrileNex
             }
         }
 
-        public static bool ExecutarCMD(string pQry)
+        public static bool ExecutarCMD(string pQry, params MySql.Data.MySqlClient.MySqlParameter[] parametros)
         {
             if (!AbrirConexao())
             {
@@ -523,6 +523,7 @@ namespace BrileNex
             try
             {
                 Command = new MySql.Data.MySqlClient.MySqlCommand(pQry, Connection);
+                Command.Parameters.AddRange(parametros);
                 Command.ExecuteNonQuery();
                 Command.Dispose();
                 return true;

@@ -102,6 +102,7 @@ namespace BrileNex
             nt.Interval = 3000;
             nt.Elapsed += new System.Timers.ElapsedEventHandler(DisparaTimer);
             nt.Enabled = true;
+            IniciarAlarme();
             if (pub.unidade.Trim() == "")
             {
                 Intent i = new Intent(this, typeof(AConfig));

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Threading;
 using Android.App;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -13,6 +15,15 @@ namespace BrileNex.Tests
             File.WriteAllLines(Dispositivo.ArquivoPreferencias, prefs);
             Program.Configurar();
             Dispositivo.Iniciar<MainActivity>();
+        }
+
+        // Waits up to 10 s for a toast, dialog or notification that the app's timers and alarms bring.
+        public static bool Mostrou(string texto)
+        {
+            for (int i = 0; i < 100; i++, Thread.Sleep(100))
+                lock (Dispositivo.Ui)
+                    if (Dispositivo.Saida.Exists(s => s.Contains(texto))) return true;
+            return false;
         }
     }
 }

@@ -2,7 +2,7 @@
 // WSDL (BrileNex.ReqExiste): MainActivity only constructs it.
 namespace BrileNex.ReqExiste
 {
-    public class request_existe_cf : System.Web.Services.Protocols.SoapHttpClientProtocol
+    public class request_existe_cf
     {
     }
 }
