@@ -6,7 +6,7 @@
 set -e
 cd "$(dirname "$0")/.."
 D=/tmp/brilenex
-if ! command -v mono >/dev/null || ! command -v mariadbd >/dev/null; then
+if [ "$(dpkg-query -W -f='${db:Status-Abbrev}' mono-devel mariadb-server 2>/dev/null)" != "ii ii " ]; then
   apt-get update -q
   DEBIAN_FRONTEND=noninteractive apt-get install -y -q --no-install-recommends mono-devel mariadb-server
 fi
