@@ -15,6 +15,8 @@ namespace BrileNex.Tests
         public void ExecutaLeEFazTransacaoNoServidor()
         {
             Assert.True(ApiGateway.VerificarServico());
+            Assert.True(ApiGateway.AcessarApi("{ \"tipo\" : \"CONECTADO\", \"comando\" : \"\", \"nomebd\" : \"loja\" }", 0).Result);
+            Assert.Equal("CONECTADO", ApiGateway.dados.StatusMessage);
             Assert.True(ApiGateway.ExecutarApi("DELETE FROM caixa; INSERT INTO caixa (data, historico, valor) VALUES ('2026-01-02', 'troco', 50)"));
             var t = ApiGateway.LerApi("SELECT historico, valor FROM caixa");
             Assert.Equal("troco", t.Rows[0]["historico"]);

@@ -136,11 +136,7 @@ namespace Android.Content
         public Intent AddFlags(ActivityFlags flags) => this;
     }
 
-    public class DialogClickEventArgs : EventArgs
-    {
-        public DialogClickEventArgs(int which) { Which = which; }
-        public int Which { get; }
-    }
+    public class DialogClickEventArgs : EventArgs { }
 
     public interface ISharedPreferences
     {

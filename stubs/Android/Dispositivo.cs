@@ -76,7 +76,7 @@ namespace Android.App
                     case "ok":
                         var d = dialogo ?? throw new InvalidOperationException("nenhum dialogo");
                         dialogo = null;
-                        d.positivo?.Invoke(d, new DialogClickEventArgs(-1));
+                        d.positivo?.Invoke(d, new DialogClickEventArgs());
                         break;
                     case "back": Topo?.OnBackPressed(); break;
                     default: throw new ArgumentException("comando desconhecido: " + linha);
