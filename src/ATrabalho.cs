@@ -31,7 +31,8 @@ namespace BrileNex
             string periodo = " BETWEEN '" + datai + "' AND '" + dataf + "'";
             string titulo = "";
             string qry = "";
-            switch (config.GetString("operacao", ""))
+            string operacao = config.GetString("operacao", "");
+            switch (operacao)
             {
                 case "VEN":
                     titulo = "Vendas";
@@ -81,7 +82,7 @@ namespace BrileNex
             {
                 itens.Add(new Lista { campo1 = r["campo1"].ToString(), campo2 = Convert.ToDecimal(r["campo2"]).ToString("N2") });
             }
-            if (titulo == "Resultado")
+            if (operacao == "RES")
             {
                 decimal resultado = Convert.ToDecimal(dt.Rows[0]["campo2"]) + Convert.ToDecimal(dt.Rows[1]["campo2"]) - Convert.ToDecimal(dt.Rows[2]["campo2"]);
                 itens.Add(new Lista { campo1 = "Resultado", campo2 = resultado.ToString("N2") });
