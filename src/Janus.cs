@@ -80,6 +80,7 @@ namespace BrileNex
             {
                 if (dialogo != null)
                 {
+                    dialogo.Dismiss();
                     dialogo.Dispose();
                     dialogo = null;
                 }

@@ -31,6 +31,8 @@ namespace BrileNex.Tests
             Aparelho.Iniciar();
             Dispositivo.Comando("type ecnpj abc");
             Assert.Contains("[dialogo] AVISO!! Código da unidade deve ser numérico.", Dispositivo.Comando("tap bOk"));
+            Dispositivo.Comando("tap bOk");
+            Assert.DoesNotContain("[dialogo]", Dispositivo.Comando("ok"));
             Assert.IsType<AConfig>(Dispositivo.Topo);
             Assert.Null(Pref("cnpj"));
         }

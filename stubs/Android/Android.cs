@@ -52,7 +52,9 @@ namespace Android.App
         internal Context contexto;
         internal EventHandler<DialogClickEventArgs> positivo;
         public void Show() => Dispositivo.Mostrar(contexto, "Dialogo: " + texto, this);
-        public void Dispose() { if (Dispositivo.dialogo == this) Dispositivo.dialogo = null; }
+        public void Dismiss() { lock (Dispositivo.Ui) Dispositivo.dialogos.Remove(this); }
+        // Releases the managed peer only: the dialog stays on the screen, as on Android.
+        public void Dispose() { }
     }
 
     public class AlertDialog : Dialog

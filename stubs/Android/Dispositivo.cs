@@ -23,7 +23,7 @@ namespace Android.App
         // Toasts, dialogs and notifications shown since the start.
         public static readonly List<string> Saida = new List<string>();
         internal static int geracao;
-        internal static Dialog dialogo;
+        internal static readonly List<Dialog> dialogos = new List<Dialog>();
         static readonly List<Activity> pilha = new List<Activity>();
         static readonly List<Timer> alarmes = new List<Timer>();
         static Prefs prefs;
@@ -38,7 +38,7 @@ namespace Android.App
                 geracao++;
                 pilha.Clear();
                 Saida.Clear();
-                dialogo = null;
+                dialogos.Clear();
                 prefs = null;
                 alarmes.ForEach(a => a.Dispose());
                 alarmes.Clear();
@@ -74,8 +74,8 @@ namespace Android.App
                     case "type": ((TextView)Vista(p[1])).Text = p.Length > 2 ? p[2] : ""; break;
                     case "item": ((ListView)Vista(p[1])).Item(int.Parse(p[2])); break;
                     case "ok":
-                        var d = dialogo ?? throw new InvalidOperationException("nenhum dialogo");
-                        dialogo = null;
+                        var d = dialogos.LastOrDefault() ?? throw new InvalidOperationException("nenhum dialogo");
+                        d.Dismiss();
                         d.positivo?.Invoke(d, new DialogClickEventArgs());
                         break;
                     case "back": Topo?.OnBackPressed(); break;
@@ -93,7 +93,7 @@ namespace Android.App
                 if (a == null) return "(nenhuma tela)";
                 var sb = new StringBuilder("== " + a.GetType().Name + "\n");
                 Escrever(a.raiz, sb);
-                if (dialogo != null) sb.Append("[dialogo] " + dialogo.texto + "\n");
+                if (dialogos.Count > 0) sb.Append("[dialogo] " + dialogos.Last().texto + "\n");
                 return sb.ToString();
             }
         }
@@ -128,7 +128,7 @@ namespace Android.App
             lock (Ui)
             {
                 if (!Vivo(c)) return;
-                if (d != null) dialogo = d;
+                if (d != null) dialogos.Add(d);
                 Saida.Add(texto);
                 Console.WriteLine(texto);
             }
