@@ -32,7 +32,7 @@ namespace BrileNex
                     return;
                 }
                 if (!publico.LerDados(@"SELECT * FROM request WHERE ((Unidade = " + unidade +
-                    ") AND (Id <> " + publico.ultimoLido.ToString() + ") AND (Status < 4));", ref dt))
+                    ") AND (Id > " + publico.ultimoLido.ToString() + ") AND (Status < 4)) ORDER BY Id;", ref dt))
                 {
                     Toast.MakeText(context, publico.lstError, ToastLength.Long).Show();
                     return;

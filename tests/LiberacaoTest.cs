@@ -30,11 +30,17 @@ namespace BrileNex.Tests
         }
 
         [Fact]
-        public void MsgReceiverSemPendenteNaoNotifica()
+        public void MsgReceiverNotificaCadaPedidoUmaVez()
         {
             Aparelho.Iniciar("cnpj=8");
             Dispositivo.Comando("wait 2.5");
             lock (Dispositivo.Ui) Assert.DoesNotContain(Dispositivo.Saida, s => s.StartsWith("Notificacao"));
+
+            MySqlHelper.ExecuteNonQuery(publico.ConnectionString,
+                "INSERT INTO request (Unidade, Status, request) VALUES (8, 0, 'Pedido A'), (8, 0, 'Pedido B')");
+            Assert.True(Aparelho.Mostrou("Notificacao: Janus Notificacao: Pedido B"));
+            Dispositivo.Comando("wait 4.5");
+            lock (Dispositivo.Ui) Assert.Single(Dispositivo.Saida, s => s == "Notificacao: Janus Notificacao: Pedido A");
         }
 
         [Fact]
