@@ -57,8 +57,12 @@ namespace Servidor
             }
             var b = Encoding.UTF8.GetBytes(resposta);
             c.Response.ContentType = "application/json";
-            c.Response.OutputStream.Write(b, 0, b.Length);
-            c.Response.Close();
+            try
+            {
+                c.Response.OutputStream.Write(b, 0, b.Length);
+                c.Response.Close();
+            }
+            catch (IOException) { } // the client gave up waiting
         }
 
         static MySqlConnection Abrir(string banco)
