@@ -154,6 +154,7 @@ namespace BrileNex
                 request.ContentType = "application/json";
                 request.Accept      = "application/json";
                 request.Method      = "POST";
+                request.Timeout     = espera;
 
                 var data = Encoding.ASCII.GetBytes(envio);
                 request.ContentLength = data.Length;
@@ -268,7 +269,7 @@ namespace BrileNex
                     {
                         break;
                     }
-                    if (conta >= 3)
+                    if (conta >= 0) // sem reenvio: o comando pode ter sido executado sem resposta
                     {
                         erro = "Exportar Clientes(1): Erro api...";
                         return false;

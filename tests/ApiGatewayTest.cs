@@ -28,6 +28,9 @@ namespace BrileNex.Tests
                 " INSERT INTO nada VALUES (1)"));
             Assert.Contains("nada", ApiGateway.erro);
             Assert.Equal(3, ApiGateway.LerApi("SELECT * FROM caixa").Rows.Count);
+
+            Assert.False(ApiGateway.ExecutarApi("INSERT INTO caixa (data, historico, valor) VALUES ('2026-01-02', 'lento', 4); DO SLEEP(11)"));
+            Assert.Single(ApiGateway.LerApi("SELECT * FROM caixa WHERE historico = 'lento'").Rows);
         }
 
         [Fact]
