@@ -129,6 +129,7 @@ namespace BrileNex
                 var response = handler.PostAsync(url, q).Result;
 
                 url = response.Content.ReadAsStringAsync().Result;
+                handler.Dispose();
                 dados = new retorno();
                 dados = JsonConvert.DeserializeObject<retorno>(url);
                 return true;
@@ -170,10 +171,12 @@ namespace BrileNex
                 if ((int)responsestatus > 250)
                 {
                     retorno = "Resposta servidor: " + response.StatusDescription.Trim();
+                    response.Close();
                     //
                     return false;
                 }
                 url              = responses.ReadToEnd();
+                response.Close();
                 dados            = new retorno();
                 dados            = JsonConvert.DeserializeObject<retorno>(url);
 
@@ -206,6 +209,7 @@ namespace BrileNex
                 var         handler = new HttpClient();
                 var         response = handler.GetAsync(publico.siteddns + qry).Result;
                 url         = response.Content.ReadAsStringAsync().Result;
+                handler.Dispose();
                 retornoddns rddns;
 
                 rddns = JsonConvert.DeserializeObject<retornoddns>(url);

@@ -289,6 +289,7 @@ namespace BrileNex
                 vtexto = publico.EncodeBase64(publico.TextoTo64(vtexto));
                 vsite = vsite + vtexto;
                 vtexto = webClient.DownloadString(vsite);
+                webClient.Dispose();
                 vtexto = vtexto.Substring(1);
                 vtexto = vtexto.Substring(0, vtexto.Trim().Length - 1);
                 vtexto = publico.TextoFrom64(publico.DecodeBase64(vtexto));
