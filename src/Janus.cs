@@ -130,7 +130,6 @@ namespace BrileNex
 
                 url = response.Content.ReadAsStringAsync().Result;
                 handler.Dispose();
-                dados = new retorno();
                 dados = JsonConvert.DeserializeObject<retorno>(url);
                 return true;
             }
@@ -177,7 +176,6 @@ namespace BrileNex
                 }
                 url              = responses.ReadToEnd();
                 response.Close();
-                dados            = new retorno();
                 dados            = JsonConvert.DeserializeObject<retorno>(url);
 
                 return true;

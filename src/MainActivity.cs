@@ -311,7 +311,7 @@ namespace BrileNex
                     return;
                 }
 
-                publico.lista.LoadXml(cabecalho.OuterXml.ToString());
+                publico.lista.LoadXml(cabecalho.OuterXml);
                 var resultIntent = new Intent(this, typeof(aLiberacao));
                 resultIntent.AddFlags(ActivityFlags.ClearTop);
                 var pendingIntent = PendingIntent.GetActivity(this, 0, resultIntent, PendingIntentFlags.OneShot);
@@ -320,7 +320,7 @@ namespace BrileNex
                 builder.SetContentTitle("Janus Notificacao");
                 builder.SetContentIntent(pendingIntent);
                 builder.SetSmallIcon(Resource.Mipmap.icon);
-                builder.SetContentText(cabecalho.OuterXml.ToString());
+                builder.SetContentText(cabecalho.OuterXml);
                 var notificationManager = Android.Support.V4.App.NotificationManagerCompat.From(this);
                 notificationManager.Notify(0, builder.Build());
 
@@ -333,8 +333,8 @@ namespace BrileNex
                 string mensagem = x.Message;
                 RunOnUiThread(() =>
                 {
-                    Toast.MakeText(this, $"" + mensagem, ToastLength.Long).Show();
-                    Toast.MakeText(this, $"" + mensagem, ToastLength.Long).Show();
+                    Toast.MakeText(this, mensagem, ToastLength.Long).Show();
+                    Toast.MakeText(this, mensagem, ToastLength.Long).Show();
                 });
                 nt.Enabled = true;
 

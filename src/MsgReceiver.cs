@@ -59,8 +59,8 @@ namespace BrileNex
             }
             catch (Exception ex)
             {
-                Toast.MakeText(context, $"" + ex.Message, ToastLength.Long).Show();
-                Toast.MakeText(context, $"" + ex.Message, ToastLength.Long).Show();
+                Toast.MakeText(context, ex.Message, ToastLength.Long).Show();
+                Toast.MakeText(context, ex.Message, ToastLength.Long).Show();
 
             }
 
