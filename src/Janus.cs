@@ -257,26 +257,18 @@ namespace BrileNex
         public static bool ExecutarApi(string query)
         {
             string comando = "";
-            int conta = 0;
 
             apiready = true;
             if (apiready)
             {
                 comando = "{ \"tipo\" : \"EXECUTAR\", \"comando\" : \"" + TextoTo64(query) + "\", \"nomebd\" : \"" + nomebd.Trim() + "\" }";
-                for (; ; )
+                // sem reenvio: o comando pode ter sido executado sem resposta
+                var tarefa = Task.Run(async () => { return result = await AcessarApiX(comando, 10000); });
+                tarefa.Wait();
+                if (!result)
                 {
-                    var tarefa = Task.Run(async () => { return result = await AcessarApiX(comando, 10000); });
-                    tarefa.Wait();
-                    if (result)
-                    {
-                        break;
-                    }
-                    if (conta >= 0) // sem reenvio: o comando pode ter sido executado sem resposta
-                    {
-                        erro = "Exportar Clientes(1): Erro api...";
-                        return false;
-                    }
-                    conta++;
+                    erro = "Exportar Clientes(1): Erro api...";
+                    return false;
                 }
                 if (dados.ErrorMessage.Trim() != "")
                 {
